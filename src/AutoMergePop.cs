@@ -139,6 +139,7 @@ public class AutoMergePop : MonoBehaviour
     {
         cdGo.SetActive(false);
         StopCoroutine("AutoMerge");
+        remainTime = 0;
     }
 
     /// <summary>

@@ -102,7 +102,7 @@ public class FlyDiamond : MonoBehaviour
         flygold.DOBlendableMoveBy(offsetV3, randomDuration);
     }
 
-    public void DestroyBrick(Transform GeneratePos, float reward, bool updateProgress,bool divide, bool useAddation)
+    public void DestroyBrick(Transform GeneratePos, float reward, bool updateProgress,bool divide = true, bool useAddation = false)
     {
         if (divide)
         {

@@ -73,7 +73,7 @@ public class PiggyGold : MonoBehaviour
     private void InitLeagueMax()
     {
         float[] _l = League.Instance.leagueTarget;
-        leagueMax = _l;
+        leagueMax = (float[])_l.Clone();
         for (int i = 0; i < leagueMax.Length; i++)
         {
             leagueMax[i] *= 2;

@@ -321,6 +321,7 @@ public class TankMerge : MonoBehaviour
     public void ClearSelf()
     {
         plantform.plantforms_go[plantformIndex] = null;
+        plantform.goState[plantformIndex] = 0;
 
         Destroy(this.gameObject);
 

@@ -7,7 +7,7 @@ public class TapticUI : MonoBehaviour
         gameObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnButtonClick);
     }
     public void OnButtonClick () {
-        if (PlayerPrefs.GetInt ("vibration", 1) == 1) {
+        if (PlayerPrefs.GetInt ("Taptic", 1) == 1) {
             MultiHaptic.HapticLight();
         }
     }
