@@ -319,7 +319,7 @@ public static partial class SampleScene
         menu.menuBtnBG.color = Color.clear;
         menu.menuBtnBG.raycastTarget = false;
         Tap("setting", menu.transform, 0, 160, menu.OpenSetting, 100, 100);
-        Tap("checkInBtn", B.UI("checkInItem", menu.transform, 0, 50, 100, 100), 0, 0, checkIn.OnOpenBtn, 100, 100).gameObject.AddComponent<ScaleUIP>();
+        B.Btn("checkInBtn", B.UI("checkInItem", menu.transform, 0, 50, 100, 100), 0, 0, checkIn.OnOpenBtn, 100, 100).gameObject.AddComponent<ScaleUIP>();
         checkIn.tip_main = B.Hidden(B.Img("tip", menuBtn.transform, 35, 35, 30, 30).gameObject);
         Tap("turntableBtn", menu.transform, 0, -60, wheel.OnOpenBtn, 100, 100);
         var settings = B.Hidden(Dim("settingPop", top));
