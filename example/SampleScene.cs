@@ -173,6 +173,9 @@ public static partial class SampleScene
         // Walls the balls bounce off; alarm line (with the warning) and bottom line: triggers on resting bodies
         foreach (var (name, x, y, w, h) in new[] { ("wallLeft", -3.85f, 0f, 0.2f, 14f), ("wallRight", 3.85f, 0f, 0.2f, 14f), ("wallTop", 0f, 5.7f, 8f, 0.2f) })
             B.Obj<BoxCollider2D>(name, null, x, y).size = new Vector2(w, h);
+        var down = B.Obj<BoxCollider2D>("Down", null, 0, -2.75f);
+        down.size = new Vector2(8, 0.2f);
+        down.tag = "Down";
         var alarm = B.Obj<Alarm>("Alarm");
         alarm.alarm = B.Hidden(Deco("alarm", Canvas, 0, 0, 750, 1334).gameObject);
         var alarmLine = Line("alarmLine", -0.2f);

@@ -16,6 +16,9 @@ static class Play
         Host.Prefs.Clear();
         foreach (var (key, value) in prefs) Host.Prefs[key] = value;
         TimerCreater.IsHaveUsed = false;
+        // The scripts' time service is not reached: a closed local port, unless a test points it elsewhere.
+        if (System.Environment.GetEnvironmentVariable("UNITY_WWW_REDIRECT") == null)
+            System.Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", "http://127.0.0.1:9");
         Program.Start();
     }
 
