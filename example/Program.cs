@@ -42,7 +42,7 @@ public static class Program
             case "call": Call(arg, words.Skip(2).ToArray()); break;
             case "click": Host.Click(Need(arg)); break;
             case "activate": Need(arg, true).SetActive(true); break;
-            case "type": Need(arg).GetComponentInChildren<InputField>().text = line.Split(' ', 3).Length > 2 ? line.Split(' ', 3)[2] : ""; break;
+            case "type": Need(arg).GetComponentInChildren<InputField>().text = string.Join(' ', words.Skip(2)); break;
             case "drag": Drag(Need(arg), Need(words[2])); break;
             case "down": Host.PointerDown(new Vector2(F(words[1]), F(words[2]))); break;
             case "move": Host.PointerMove(new Vector2(F(words[1]), F(words[2]))); break;

@@ -38,10 +38,9 @@ namespace UnityEngine
         {
             if (!obj) return;
             if (obj is Transform) { Debug.Log("Can't destroy Transform component of '" + obj.name + "'."); return; }
-            if (t > 0) Engine.AddTimer(t, false, () => Engine.MarkDestroy(obj));
+            if (t > 0) Engine.AddTimer(t, () => Engine.MarkDestroy(obj));
             else Engine.MarkDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -139,13 +138,7 @@ namespace UnityEngine
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (var c in t.children.ToList()) Collect(c, inactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tf; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -194,11 +187,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, o);
-
-        // Engine components that need the frame override this; called for active, enabled ones.
-        internal virtual void EngineUpdate(float scaledDt, float realDt) { }
 
         internal static IEnumerable<T> All<T>() where T : Component =>
             Engine.objects.Where(g => g.InScene && g.activeInHierarchy).SelectMany(g => g.components).OfType<T>()
@@ -235,15 +223,12 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName)) c.done = true; }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.routine == routine)) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
 
-        public void Invoke(string methodName, float time) => Engine.AddTimer(time, false, () => Engine.Call(this, methodName, null), this, methodName);
+        // The method is called by name, whatever it returns; a returned IEnumerator is not run.
+        public void Invoke(string methodName, float time) => Engine.AddTimer(time, () => Engine.Call(this, methodName, null, false), this);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.AddTimer(time, false, () => Engine.Call(this, methodName, null), this, methodName, repeatRate);
-        public void CancelInvoke() => Engine.timers.RemoveAll(t => t.owner == this);
-        public void CancelInvoke(string methodName) => Engine.timers.RemoveAll(t => t.owner == this && t.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.timers.Any(t => t.owner == this && t.method == methodName);
+            Engine.AddTimer(time, () => Engine.Call(this, methodName, null, false), this, repeatRate);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -261,7 +246,6 @@ namespace UnityEngine
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -285,10 +269,8 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => parentTf == null ? 0 : parentTf.children.IndexOf(this);
         public void SetSiblingIndex(int i) { if (parentTf == null) return; parentTf.children.Remove(this); parentTf.children.Insert(Math.Min(Math.Max(i, 0), parentTf.children.Count), this); }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
@@ -308,7 +290,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -316,8 +297,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public void Translate(Vector3 d) => position += rotation * d;
-        public void Rotate(Vector3 euler) => localRot = localRot * Quaternion.Euler(euler);
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -354,8 +333,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
-        public Vector2 pivot => new Vector2(0.5f, 0.5f);
     }
 }

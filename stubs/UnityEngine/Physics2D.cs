@@ -83,10 +83,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -112,8 +110,6 @@ namespace UnityEngine
             ignoredLayers[layer1, layer2] = ignore;
             ignoredLayers[layer2, layer1] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers[layer1, layer2];
 
         sealed class RefComparer : IEqualityComparer<(Collider2D, Collider2D)>
         {
@@ -168,9 +164,9 @@ namespace UnityEngine
                 }
                 else
                 {
-                    a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a }, SendMessageOptions.DontRequireReceiver);
+                    a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b }, SendMessageOptions.DontRequireReceiver);
                     if (a != null && b != null)
-                        b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b }, SendMessageOptions.DontRequireReceiver);
+                        b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a }, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

@@ -3,6 +3,7 @@
 // AudioSource, AudioClip. Nothing is drawn or heard; the types keep their values.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -114,44 +115,27 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 5f;
-        [NonSerialized] bool playing = true;
         [NonSerialized] float startTime = Time.time;
 
-        public bool isPlaying => playing && Time.time - startTime < duration;
+        bool Playing => Time.time - startTime < duration;
 
-        public void Play() { if (!isPlaying) { playing = true; startTime = Time.time; } }
-        public void Stop() { playing = false; }
-
-        public bool IsAlive(bool withChildren = true)
-        {
-            if (isPlaying) return true;
-            if (withChildren)
-                foreach (var child in GetComponentsInChildren<ParticleSystem>())
-                    if (child != this && child.isPlaying) return true;
-            return false;
-        }
+        public bool IsAlive(bool withChildren = true) =>
+            Playing || withChildren && GetComponentsInChildren<ParticleSystem>().Any(child => child != this && child.Playing);
     }
 
     public class AudioClip : Object
     {
-        public float length { get; }
-        public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }   // Unity has only AudioClip.Create
+        public AudioClip(string name) { this.name = name; }   // Unity has only AudioClip.Create
     }
 
-    // Plays its clip for the clip's length in real time.
+    // Nothing is heard: Play has no output.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         float vol = 1f;
-        [NonSerialized] bool playing;
-        [NonSerialized] float played;
 
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
-        public bool isPlaying => playing && clip != null && played < clip.length;
 
-        public void Play() { playing = true; played = 0; }
-        public void Stop() { playing = false; }
-
-        internal override void EngineUpdate(float scaledDt, float realDt) { if (playing) played += realDt; }
+        public void Play() { }
     }
 }

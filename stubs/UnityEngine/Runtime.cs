@@ -22,7 +22,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; internal set; }
     }
@@ -59,7 +58,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
     public static class Resources
@@ -100,7 +98,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = value;
         public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll() => Values.Clear();
 
         public static void Save()
@@ -129,7 +126,7 @@ namespace UnityEngine
         public Rect rect = new Rect(0, 0, 1, 1);
 
         public static Camera main =>
-            Component.All<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")) ?? Component.All<Camera>().FirstOrDefault();
+            Component.All<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         float PixelsPerUnit => rect.height * Screen.height / (2 * orthographicSize);
         Vector2 Centre => new Vector2((rect.x + rect.width / 2) * Screen.width, (rect.y + rect.height / 2) * Screen.height);
@@ -179,7 +176,7 @@ namespace UnityEngine
             try { scenes[name](); }
             finally { Engine.deferDepth--; }
             foreach (var go in Engine.objects.ToList())
-                if (go.InScene && go.activeInHierarchy) Engine.Activate(go, false);
+                if (go.InScene && go.activeInHierarchy) Engine.Activate(go);
         }
 
         // Ends the scene objects and, unlike a real restart, keeps the hidden bridges (ads, tweens).
@@ -210,7 +207,7 @@ namespace UnityEngine
             foreach (var s in scheduled.Where(s => s.at <= Time.unscaledTime).ToList()) { scheduled.Remove(s); Engine.Guard(s.action); }
             if (mouseHeld && mouseTarget) mouseTarget.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
 
-            foreach (var mb in Behaviours().Where(b => !b.started).ToList())
+            foreach (var mb in Behaviours().Where(b => !b.started))
                 if (mb.enabledOn && !mb.destroyed && mb.go.activeInHierarchy) { mb.started = true; Engine.Call(mb, "Start", null); }
             fixedTime += Time.deltaTime;
             while (fixedTime >= Time.fixedDeltaTime)
@@ -219,14 +216,10 @@ namespace UnityEngine
                 Engine.Guard(() => Physics2D.Step(Time.fixedDeltaTime));
             }
 
-            foreach (var mb in Behaviours().ToList())
-                if (mb.started && mb.enabledOn && !mb.destroyed && mb.go.activeInHierarchy) Engine.Call(mb, "Update", null);
-            foreach (var c in Component.All<Behaviour>().Where(c => !(c is MonoBehaviour) && c.enabled))
-                Engine.Guard(() => c.EngineUpdate(Time.deltaTime, dt));
+            SendToRunning("Update");
             Engine.RunTimers();
             Engine.RunCoroutines();
-            foreach (var mb in Behaviours().ToList())
-                if (mb.started && mb.enabledOn && !mb.destroyed && mb.go.activeInHierarchy) Engine.Call(mb, "LateUpdate", null);
+            SendToRunning("LateUpdate");
             Engine.EndOfFrame();
             Input.down.Clear();
             if (SceneManagement.SceneManager.pending != null)
@@ -238,6 +231,13 @@ namespace UnityEngine
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() => Component.All<MonoBehaviour>();
+
+        // A message to every started, enabled script on an active object, as the player loop sends it.
+        static void SendToRunning(string message)
+        {
+            foreach (var mb in Behaviours())
+                if (mb.started && mb.enabledOn && !mb.destroyed && mb.go.activeInHierarchy) Engine.Call(mb, message, null);
+        }
 
         public static void PointerDown(Vector2 screen)
         {
@@ -272,8 +272,8 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            foreach (var mb in Behaviours().ToList()) Engine.Call(mb, "OnApplicationPause", true);
-            foreach (var mb in Behaviours().ToList()) Engine.Call(mb, "OnApplicationQuit", null);
+            foreach (var mb in Behaviours()) Engine.Call(mb, "OnApplicationPause", true);
+            foreach (var mb in Behaviours()) Engine.Call(mb, "OnApplicationQuit", null);
             PlayerPrefs.Save();
         }
     }
@@ -289,7 +289,7 @@ namespace UnityEngine
         internal static int componentCount, deferDepth;
         internal static bool Deferred => deferDepth > 0;
 
-        internal class Timer { public float due, repeat; public Action action; public MonoBehaviour owner; public string method; }
+        internal class Timer { public float due, repeat; public Action action; public MonoBehaviour owner; }
 
         internal static void Guard(Action a)
         {
@@ -347,7 +347,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb) Call(mb, "OnDisable", null);
         }
 
-        internal static void Activate(GameObject go, bool check = true)
+        internal static void Activate(GameObject go)
         {
             if (Deferred || !go.InScene) return;
             foreach (var c in go.components.ToList())
@@ -372,9 +372,9 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) Deactivate(child.gameObject);
         }
 
-        internal static void AddTimer(float delay, bool real, Action action, MonoBehaviour owner = null, string method = null, float repeat = -1)
+        internal static void AddTimer(float delay, Action action, MonoBehaviour owner = null, float repeat = -1)
         {
-            timers.Add(new Timer { due = Time.time + delay, action = action, owner = owner, method = method, repeat = repeat });
+            timers.Add(new Timer { due = Time.time + delay, action = action, owner = owner, repeat = repeat });
         }
 
         internal static void RunTimers()
