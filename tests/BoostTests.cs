@@ -130,8 +130,8 @@ public class BoostTests
         string paid = "";
         for (int i = 0; i < 7; i++)
         {
-            int stars = Int("star");
             Wait(3.2f);
+            int stars = Int("star"); // after the last spin's prize
             Assert.Single(TurnTable.Instance.bounds, b => b.activeSelf);
             Do(i < 2 ? "click turntable/double" : "click turntable/star");
             paid += i < 2 ? "" : stars - Int("star") + " ";
