@@ -91,11 +91,7 @@ namespace UnityEngine.EventSystems
             Vector3 p = cam.ScreenToWorldPoint(new Vector3(screenPx.x, screenPx.y, 0));
             var roots = new List<Transform>();
             foreach (Graphic g in Component.All<Graphic>())
-            {
-                Transform root = g.transform;
-                while (root.parent != null) root = root.parent;
-                if (!roots.Contains(root)) roots.Add(root);
-            }
+                if (!roots.Contains(g.transform.root)) roots.Add(g.transform.root);
             foreach (Transform root in roots) Collect(root, null, p, hits);
             hits.Reverse();
             return hits;
@@ -115,12 +111,12 @@ namespace UnityEngine.EventSystems
 
         // Host pointer press: the topmost UI element under the point, or the nearest parent with a handler, gets
         // OnPointerDown (every enabled handler on that object; Buttons, Sliders, InputFields catch it too, as
-        // Selectables). Returns true when a UI element is under the point.
-        internal static bool HostPointerDown(Vector2 screenPx)
+        // Selectables).
+        internal static void HostPointerDown(Vector2 screenPx)
         {
             pressed = null;
             List<GameObject> hits = RaycastAllUI(screenPx);
-            if (hits.Count == 0) return false;
+            if (hits.Count == 0) return;
             var data = new PointerEventData(current) { position = screenPx };
             for (Transform t = hits[0].transform; t != null; t = t.parent)
             {
@@ -130,7 +126,6 @@ namespace UnityEngine.EventSystems
                 foreach (IPointerDownHandler h in handlers) h.OnPointerDown(data);
                 break;
             }
-            return true;
         }
 
         // Host pointer release: OnPointerUp to the object that took the press; if the release is over the same
