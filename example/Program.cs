@@ -69,8 +69,16 @@ public static class Program
         var script = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
             .First(m => m.GetType().Name == parts[0] && m.isActiveAndEnabled);
         var method = script.GetType().GetMethods().First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-        var values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        var values = method.GetParameters().Select((p, i) => Arg(args[i], p.ParameterType)).ToArray();
         method.Invoke(script, values);
+    }
+
+    // An argument as int, float, string or bool, or a Vector3 given as x,y or x,y,z.
+    static object Arg(string s, Type type)
+    {
+        if (type != typeof(Vector3)) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+        float[] v = s.Split(',').Select(F).ToArray();
+        return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0);
     }
 
     // Pointer down on the first object, moved across in a few frames, up over the second.

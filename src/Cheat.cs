@@ -35,6 +35,7 @@ public class Cheat : MonoBehaviour
     public void ResetGame()
     {
         PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 

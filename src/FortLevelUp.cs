@@ -47,6 +47,7 @@ public class FortLevelUp : MonoBehaviour
         {
             AdBack.Invoke();
         }
+        if (!ShootShop.Instance.shop.activeSelf) Time.timeScale = 1;
         if (AdBackQuick != null)
         {
             AdBackQuick.Invoke();

@@ -73,6 +73,7 @@ public class ShopManager : MonoBehaviour
             row.name = "row" + (i + 1);
             rows[i] = row.GetComponent<FortPurchase>();
             rows[i].FortLevel = i + 1;
+            row.transform.Find("fort").GetComponent<Image>().sprite = fortSprite[i];
         }
         UpdatePrice();
     }

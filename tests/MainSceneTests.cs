@@ -87,18 +87,23 @@ public class MainSceneTests : IDisposable
     }
 
     [Theory]
-    [InlineData("double", 9)]
-    [InlineData("no", 7)]
-    public void Job2_FortLevelUpPopupGivesTwoLevelsForAnAd(string button, int fort)
+    [InlineData(true, "double", 9)]
+    [InlineData(true, "no", 7)]
+    [InlineData(false, "no", 7)]   // the main buy button offers fort 7 too
+    public void Job2_FortLevelUpPopupGivesTwoLevelsForAnAd(bool fromShop, string button, int fort)
     {
-        Play.Start(With(("maxFortLv", 15), ("FortLevelUp", 10), ("Gold", "1000000")));
+        Play.Start(With(("maxFortLv", 15), ("FortLevelUp", 10), ("Gold", "200000")));
         Play.Wait(2.1f);
-        Play.Do("click shopBtn", "click row7/button");
-        Play.Do("click fortLevelUpPop/window/" + button);
-        if (Play.Find("shop") != null) Play.Do("click shop/back");   // "no" leaves the shop open, paused
+        if (fromShop) Play.Do("click shopBtn");
+        Play.Do(fromShop ? "click row7/button" : "click buy/button", "click fortLevelUpPop/window/" + button);
+        if (Play.Find("shop") != null)   // "no" leaves the shop open, paused
+        {
+            Assert.Equal(0f, Time.timeScale);
+            Play.Do("click shop/back");
+        }
         Play.Wait(0.5f);
         Assert.Equal(new[] { fort, 0 }, Ints("plantform0", "FortLevelUp"));
-        Assert.Equal("892626", Play.Gold);
+        Assert.Equal(("92626", 1f), (Play.Gold, Time.timeScale));
     }
 
     [Fact]

@@ -105,8 +105,9 @@ public class ShopSettingsChallengeTests : IDisposable
         Do("click Cheat/back", "click close");
         False(On("Cheat"));
         Wait(2.5f); Equal("silver1", T("leagueName"));
-        Do("activate Cheat", "click Cheat/reset"); Wait(0.2f);
+        Do("click setting", "activate Cheat", "click Cheat/reset"); Wait(0.2f);   // reset with the settings window pausing
         Equal("$1,000", T("gold/Text"));
+        Equal(1f, Time.timeScale);
     }
 
     // The cheat fields parse whole numbers (gold takes decimals); the league is capped at 45.
