@@ -32,9 +32,12 @@ public class BoostTests
         Start(("star", 15), ("plantform10", 1), ("DeagGuide", 1));
         var (normal, trails) = Fire();
         Wait(2.1f); // an ad loaded
-        int stars = Int("star"); // a star brick may have paid one
-        Do("click speedUpBtn", "click SpeedUpPop/star", "click SpeedUpPop/double");
-        Assert.Equal((stars - 10 + "", "05:00", false), (Text("stars/Text"), Text("SpeedUpPop/timeBar/time"), On("SpeedUpPop/star")));
+        Do("click speedUpBtn");
+        int stars = Int("star"); // the bricks go on falling: the paid stars are read with no frame between
+        Host.Click(Find("SpeedUpPop/star"));
+        string paid = Text("stars/Text");
+        Do("click SpeedUpPop/double");
+        Assert.Equal((stars - 10 + "", "05:00", false), (paid, Text("SpeedUpPop/timeBar/time"), On("SpeedUpPop/star")));
         Assert.True(NoAd("click SpeedUpPop/double"));
         Do("click SpeedUpPop/no", "click speedUpBtn");
         Assert.Equal("10:00", Text("SpeedUpPop/timeBar/time"));
@@ -206,7 +209,6 @@ public class BoostTests
         Assert.Equal((1f, 2436f), (Time.timeScale, Find("StarShop").transform.localPosition.y));
     }
 
-    // Seconds between a platform fort's next shots (frames of 1/30 s), and whether the balls trail.
     // Seconds between shots of the platform fort (over three intervals), and whether its balls have trails.
     static (float, bool) Fire()
     {
@@ -214,17 +216,22 @@ public class BoostTests
         var seen = new System.Collections.Generic.List<Transform>(balls.Cast<Transform>());
         int old = seen.Count;
         float start = 0;
+        Transform fresh = null;
+        bool trail = false;
         for (float t = 0; seen.Count < old + 4 && t < 20; t += 1 / 30f)
         {
             Host.Run(1 / 30f, 1 / 30f);
+            if (fresh) trail = fresh.GetComponent<TrailRenderer>().enabled;   // read once its Start has run, before it can fall out
+            fresh = null;
             foreach (Transform b in balls)
             {
                 if (seen.Contains(b)) continue;
                 seen.Add(b);
+                fresh = b;
                 if (seen.Count == old + 1) start = Time.time;
             }
         }
-        return ((Time.time - start) / 3, seen[seen.Count - 2].GetComponent<TrailRenderer>().enabled);
+        return ((Time.time - start) / 3, trail);
     }
 
     // The time server stand-in on a free port, UNITY_WWW_REDIRECT pointing at it during the test.
