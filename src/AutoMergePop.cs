@@ -112,6 +112,7 @@ public class AutoMergePop : MonoBehaviour
     public void StartAutoMerge(int t)
     {
         StopCoroutine("AutoMergeCD");
+        StopCoroutine("AutoMerge");
         if(remainTime!=0 && t != 600) {
             t = 0;
         }

@@ -23,7 +23,7 @@ public class Brick : MonoBehaviour {
     private void OnCollisionEnter2D(Collision2D coll) {
         float atk = coll.gameObject.GetComponent<BallAtk>().atk;
         healthInt -= atk;
-        if (Conversion.FloatCompare(healthInt, 0.0f) && healthInt != 0f) {
+        if (Conversion.FloatCompare(healthInt, 1.0f)) {
             BrickAttacked();
         } else {
             BrickDestroied();

@@ -1,7 +1,7 @@
 /*
  * Gives a challenge brick hit points that each colliding ball's atk lowers, and shows what remains
- * with a unit suffix on the child TextMesh named health. A hit that leaves health above zero plays
- * a scale-and-fade shadow. A hit that takes it to zero or below plays the destroy particle and a
+ * with a unit suffix on the child TextMesh named health. A hit that leaves at least 1 health plays
+ * a scale-and-fade shadow. A hit that takes it below 1 plays the destroy particle and a
  * heavy haptic, may stop the alarm, and checks whether the level is cleared. The object name
  * prefix (brickSquare, brickBoss, brickStar) picks the shadow timing, whether
  * FlyDiamond.DestroyBoss runs, and whether the brick is removed. When the last brick goes, a pass
@@ -31,15 +31,15 @@ public class Brick_Challenge : MonoBehaviour {
         // damage.
         float atkint = coll.gameObject.GetComponent<BallAtk>().atk;
         healthInt -= atkint;
-        // FloatCompare is a >= test, so this branch runs only while health is still above zero.
-        // Exactly zero or below counts as a kill.
-        if (Conversion.FloatCompare(healthInt,0) && healthInt != 0) {     // 如果血量加没变就是打过砖块 否则砖块死亡
+        // FloatCompare is a >= test, so this branch runs only while at least 1 health is left.
+        // Below 1 counts as a kill, as in the removal test below.
+        if (Conversion.FloatCompare(healthInt,1)) {     // 如果血量加没变就是打过砖块 否则砖块死亡
             BrickAttacked();
         } else {
             BrickDestroied();
         }
         healthText.text = Conversion.StringUnitBrick(healthInt);
-        // This test is wider than the branch above: any health below 1 removes the brick. Names
+        // Any health below 1 removes the brick, as the branch above counts it a kill. Names
         // without one of the three prefixes are never removed here.
         if (!Conversion.FloatCompare(healthInt,0) || healthInt < 1) {              // 砖块死亡
             if (transform.name.StartsWith("brickSquare")) {
@@ -66,8 +66,8 @@ public class Brick_Challenge : MonoBehaviour {
     }
     private void BrickAttacked() {
         // The shadow is a child placed at the brick's center. Bosses pulse to 1.2 scale over 0.5
-        // s, fading to 0.1 alpha; squares do so over 0.2 s, fading to 0.3 alpha. Both then destroy
-        // the shadow.
+        // s, fading to 0.1 alpha; the others do so over 0.2 s, fading to 0.3 alpha. Both then
+        // destroy the shadow.
         GameObject shadow = Instantiate(brickShadow,transform);
         Transform shadowTra = shadow.transform;
         shadowTra.localPosition = Vector3.zero;
@@ -77,7 +77,7 @@ public class Brick_Challenge : MonoBehaviour {
                 Destroy(shadow);     
             });
             shadowTra.GetComponent<SpriteRenderer>().DOColor(new Color(originalColor.r,originalColor.g,originalColor.b,0.1f),0.5f);
-        }else if(transform.name.StartsWith("brickSquare")) {
+        }else {
             shadowTra.DOScale(1.2f, 0.2f).OnComplete(delegate {
                 Destroy(shadow);
             });

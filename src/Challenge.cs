@@ -158,7 +158,7 @@ public class Challenge : MonoBehaviour
     }
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.D))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
         {
             PlayerPrefs.DeleteAll();
         }

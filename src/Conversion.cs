@@ -187,9 +187,9 @@ public class Conversion : MonoBehaviour {
         {
             l2 = l2 - 1;    //减去一次小数点
         }
-        // When both inputs have a point, e1 now holds the number of fractional digits in the
-        // product.
-        e1 += e2;
+        // A count of -1 (no point) adds nothing, so e1 now holds the number of fractional digits
+        // in the product.
+        e1 = Mathf.Max(e1, 0) + Mathf.Max(e2, 0);
 
         int[] tmp = new int[l1 + l2];
 
@@ -205,7 +205,7 @@ public class Conversion : MonoBehaviour {
             }
         }
         int index;
-        for (index = 0; tmp[index] == 0; index++)
+        for (index = 0; index < l1 + l2 - 1 - e1 && tmp[index] == 0; index++)
             ;
         char[] arr = new char[l1 + l2 + 2];
         int count1 = 0, ind = 0;
@@ -227,7 +227,7 @@ public class Conversion : MonoBehaviour {
         }
         // Splitting at '.' drops the fraction, so the result is truncated. Example: "1.5" times
         // "2.0" gives 0300 in tmp, 3.00 in arr, and returns "3".
-        return new string(arr).Split('.')[0];
+        return new string(arr, 0, ind).Split('.')[0];
     }
 
 

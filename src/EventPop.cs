@@ -81,7 +81,6 @@ public class EventPop : MonoBehaviour
             TTADManager.Instance.Ad_View("UFO_Earningx5");
 
             FlyDiamond.Instance.StartAddtionBuff();
-            Eventt.Instance.DelayMove();//事件倒计时
             ObjectManager.Instance.fiveAnima.SetActive(true);//炫光效果
             OnBackBtn();
 
@@ -96,7 +95,6 @@ public class EventPop : MonoBehaviour
         //开启事件
         FlyDiamond.Instance.StartAddtionBuff();
 
-        Eventt.Instance.DelayMove();//事件倒计时
         ObjectManager.Instance.fiveAnima.SetActive(true);
         OnBackBtn();
 
@@ -118,9 +116,7 @@ public class EventPop : MonoBehaviour
         TTADManager.Instance.RewardFinish += () =>
         {
             TTADManager.Instance.Ad_View("UFO_FortPackage");
-            FlyDiamond.Instance.StartAddtionBuff();
             PackageManager.Instance.GenerateByEvent();
-            Eventt.Instance.DelayMove();//事件倒计时
             OnBackBtn();
 
         };
@@ -133,7 +129,6 @@ public class EventPop : MonoBehaviour
         TTADManager.Instance.Consume_Star("FortPackage", starPrice);
 
         PackageManager.Instance.GenerateByEvent();
-        Eventt.Instance.DelayMove();//事件倒计时
         OnBackBtn();
 
     }

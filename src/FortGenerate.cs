@@ -33,7 +33,7 @@ public class FortGenerate : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.D))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
         {
             PlayerPrefs.DeleteAll();
         }

@@ -21,17 +21,21 @@ public class OfflinePop : MonoBehaviour
         {
             CloseBtn(starBtn);
         }
+        else
+        {
+            CloseBtn(starBtn, 1);   // open again after a closed showing
+        }
     }
 
-    private void CloseBtn(Transform trans)
+    private void CloseBtn(Transform trans, float alpha = 0.25f)
     {
-        trans.GetComponent<Button>().interactable = false;
-        trans.GetComponent<Image>().color = new Color(1, 1, 1, 0.25f);
-        trans.Find("Text").GetComponent<Text>().color = new Color(1, 1, 1, 0.25f);
-        trans.Find("Image").GetComponent<Image>().color = new Color(1, 1, 1, 0.25f);
+        trans.GetComponent<Button>().interactable = alpha == 1;
+        trans.GetComponent<Image>().color = new Color(1, 1, 1, alpha);
+        trans.Find("Text").GetComponent<Text>().color = new Color(1, 1, 1, alpha);
+        trans.Find("Image").GetComponent<Image>().color = new Color(1, 1, 1, alpha);
         if(trans.Find("number"))
         {
-            trans.Find("number").GetComponent<Text>().color = new Color(1, 1, 1, 0.25f);
+            trans.Find("number").GetComponent<Text>().color = new Color(1, 1, 1, alpha);
         }
     }
 

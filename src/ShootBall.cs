@@ -50,6 +50,7 @@ public class ShootBall : MonoBehaviour {
 
                     if (shootDouble) {
                         GameObject temp2 = Instantiate(ball, generagePos2.position, Quaternion.identity, ballParent);
+                        temp2.GetComponent<BallAtk>().atk = temp.GetComponent<BallAtk>().atk;
                         temp2.transform.localScale *= 1.25f;
                         temp2.GetComponent<Rigidbody2D>().AddForce((transform.up) * shootSpeed);
                         temp2.transform.rotation = transform.rotation;

@@ -136,6 +136,7 @@ public class SpeedUpPop : MonoBehaviour
     void Reset () {
         _back.localScale = Vector3.zero;
         _adbtn.localScale = Vector3.zero;
+        _timeBar.localScale = Vector3.zero;
 
         _content.localScale = Vector3.zero;
         _image.localScale = Vector3.zero;

@@ -8,7 +8,7 @@ public class StarShop : MonoBehaviour
 {
     void Start()
     {
-        transform.localPosition = new Vector3(transform.position.x, 2436, transform.position.z);
+        transform.localPosition = new Vector3(transform.localPosition.x, 2436, transform.localPosition.z);
     }
 
     public void OnBackBtn()

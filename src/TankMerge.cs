@@ -32,7 +32,7 @@ public class TankMerge : MonoBehaviour
 
     void OnMouseDrag()
     {
-        if (!mouseCD || Time.timeScale == 0)
+        if (!mouseCD || Time.timeScale == 0 || plantform.goState[plantformIndex] == 2)
         {
             return;
         }
@@ -67,7 +67,7 @@ public class TankMerge : MonoBehaviour
 
     void OnMouseUp()
     {
-        if (!mouseCD || Time.timeScale == 0)
+        if (!mouseCD || Time.timeScale == 0 || plantform.goState[plantformIndex] == 2)
         {
             return;
         }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
+using DG.Tweening;
 using Xunit;
 using static Play;
 
@@ -70,6 +71,10 @@ public class BoostTests
         Offer("package");
         Do("click EventPop/package/star", "wait 1.5");
         Assert.Equal(4, Packages());
+        Offer("package");
+        Do("click EventPop/package/double", "wait 0.1");
+        Assert.Equal(1, FlyDiamond.Instance.addtion);   // forts only
+        Do("wait 2.1");
         Offer("earnings");
         Do("click EventPop/earnings/double", "wait 0.1");
         Assert.True(FlyDiamond.Instance.addtion == 5 && Find("5XAmia"));
@@ -81,6 +86,19 @@ public class BoostTests
         Assert.True(FlyDiamond.Instance.addtion == 1 && !Find("goldDown") && ufo.position == home);
         Idle(77);
         Assert.NotEqual(home, ufo.position);
+    }
+
+    // A buy in the offer starts the next flight once, 140 s on.
+    [Fact]
+    public void UfoBuyStartsOneFlight()
+    {
+        Start(("star", 15), ("DeagGuide", 1));
+        Idle(50.5f);
+        Do("click UFO");
+        Do(Find("EventPop/package") ? "click EventPop/package/star" : "click EventPop/earnings/star");
+        Idle(139.5f);
+        Wait(0.7f);
+        Assert.Equal(1, Find("UFO").transform.DOKill());
     }
 
     static void Offer(string which)
@@ -195,6 +213,18 @@ public class BoostTests
         Assert.Equal((gold + "", stars >= 10 ? stars - 10 : stars, 0), (Play.Gold, Int("star"), Int("FromChallenge")));
     }
 
+    // Shown again with enough stars, the star button is open again.
+    [Fact]
+    public void OfflineStarButtonOpensAgainWithEnoughStars()
+    {
+        Start(("DeagGuide", 1), ("offlineTime", Ago(600)), ("star", 9));
+        Assert.False(On("offlinePop/window/star"));
+        Do("click offlinePop/window/yes", "wait 4");
+        PlayerPrefs.SetInt("star", 15);
+        Do("activate offlinePop");
+        Assert.Equal((true, 1f), (On("offlinePop/window/star"), Find("offlinePop/window/star").GetComponent<UnityEngine.UI.Image>().color.a));
+    }
+
     // Tiers: 5 for 2 ads, 7 for 3, 10 for 5, then received; the window pauses; the star page slides in and out.
     [Theory, InlineData(1, 0, 5, "+5", "1/2"), InlineData(1, 1, 5, "+7", "0/3"), InlineData(2, 2, 7, "+10", "0/5"), InlineData(3, 4, 10, "+10", "RECEIVED"), InlineData(4, 0, 0, "+10", "RECEIVED")]
     public void Job17_StarGiftTiersAndStarPage(int level, int views, int paid, string reward, string progress)
@@ -206,7 +236,7 @@ public class BoostTests
         Do("click starGift/no", "wait 0.3", "click starShopBtn", "wait 0.4");
         Assert.Equal((false, 0f, 0f, paid + ""), ((bool)Find("starGiftBG"), Time.timeScale, Find("StarShop").transform.localPosition.y, Text("StarShop/star")));
         Do("click StarShop/no", "wait 0.4");
-        Assert.Equal((1f, 2436f), (Time.timeScale, Find("StarShop").transform.localPosition.y));
+        Assert.Equal((1f, new Vector3(0, 2436, 0)), (Time.timeScale, Find("StarShop").transform.localPosition));
     }
 
     // Seconds between shots of the platform fort (over three intervals), and whether its balls have trails.

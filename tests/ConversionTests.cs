@@ -25,6 +25,7 @@ public class ConversionTests
     public void StringArithmeticWorksBeyondFloat()
     {
         Assert.Equal("3", Conversion.StringMultWithDot("1.5", "2.0"));
+        Assert.Equal(("0", "36", "10"), (Conversion.StringMultWithDot("0", "5"), Conversion.StringMultWithDot("12", "3"), Conversion.StringMultWithDot("2.5", "4")));
         Assert.Equal("-1", Conversion.StringSub("99999999999999999999", "100000000000000000000"));
         Assert.Equal("1", Conversion.StringMultNoDot("", "5"));
         Assert.Equal("3", Conversion.StringDivide("7", "2"));

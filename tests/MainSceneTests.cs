@@ -138,6 +138,17 @@ public class MainSceneTests : IDisposable
         Assert.Null(Play.Find("MergePop(Clone)"));
     }
 
+    // A fort that is merging takes no drag: the fort it would swap with stays.
+    [Fact]
+    public void MergingFortCannotBeDragged()
+    {
+        Play.Start(With(("plantform0", 1), ("plantform1", 1), ("plantform2", 3), ("maxFortLv", 3)));
+        Play.Wait(1.5f);
+        Play.Do("drag plantform0/fort1(Clone) plantform1", "drag plantform1/fort1(Clone) plantform2", "wait 0.5");
+        Assert.Equal(new[] { 0, 2, 3 }, Ints("plantform0", "plantform1", "plantform2"));
+        Assert.Equal("fort3(Clone)", Slot(2).name);
+    }
+
     [Fact]
     public void Job4_DragMovesSwapsOrGoesBack()
     {
@@ -192,6 +203,11 @@ public class MainSceneTests : IDisposable
         var hits = labels.Select((l, i) => int.Parse(before[i]) - int.Parse(l.text)).Where(d => d != 0).ToList();
         Assert.NotEmpty(hits);
         Assert.All(hits, d => Assert.Equal(12, d));
+        Slot(11).Find("RealTank").GetComponent<ShootBall>().shootDouble = true;
+        Play.Wait(1f);
+        var balls = GameObject.Find("BallParent").transform.Cast<Transform>().ToList();
+        Assert.True(balls.Count > 1);
+        Assert.All(balls, b => Assert.Equal(12f, b.GetComponent<BallAtk>().atk));   // both of a double shot
     }
 
     [Fact]

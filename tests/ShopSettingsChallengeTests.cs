@@ -123,15 +123,20 @@ public class ShopSettingsChallengeTests : IDisposable
     }
 
     [Fact]
-    public void Job21_LevelModeSavesTimesAndLoadsChallenge_KeyDClears()
+    public void Job21_LevelModeSavesTimesAndLoadsChallenge_KeyDClearsInADevelopmentBuild()
     {
         Play.Start(("DeagGuide", 1), ("moneyTimeInt", 300), ("AutoMergeTime", 400)); Wait(3);
+        Do("key D");   // a release build
+        Equal(1, Play.Int("DeagGuide"));
         ToChallenge();
         True(On("challengeUI"));
         InRange(Play.Int("moneyTimeInt"), 294, 298);
         InRange(Play.Int("AutoMergeTime"), 394, 398);
         InRange((DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("offlineTime")))).TotalSeconds, 0, 60);
         Do("key D");
+        NotEmpty(Host.Prefs);
+        Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", "1");
+        try { Do("key D"); } finally { Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", null); }
         Empty(Host.Prefs);
     }
 
@@ -226,6 +231,7 @@ public class ShopSettingsChallengeTests : IDisposable
     {
         Play.Start(("DeagGuide", 1));
         ToChallenge();
+        Challenge.Instance.challenges[0].transform.Find("RealTank").GetComponent<ShootBall>().shootAtack = 1.5f;   // the last hit leaves 0.5 health
         Do("click lv1"); Wait(0.6f);
         float y = Tr("bricks").position.y;
         ClearLevel();

@@ -58,6 +58,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
+        // A development build (the setting UNITY_DEVELOPMENT_BUILD=1); else a release build.
+        public static bool isDebugBuild => Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1";
     }
 
     public static class Resources
