@@ -158,7 +158,7 @@ public class Challenge : MonoBehaviour
     }
     void Update()
     {
-        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
+        if (Input.GetKeyDown(KeyCode.D) && Debug.isDebugBuild)
         {
             PlayerPrefs.DeleteAll();
         }

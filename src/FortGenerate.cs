@@ -33,7 +33,7 @@ public class FortGenerate : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
+        if (Input.GetKeyDown(KeyCode.D) && Debug.isDebugBuild)
         {
             PlayerPrefs.DeleteAll();
         }
