@@ -88,15 +88,18 @@ public class BoostTests
         Assert.NotEqual(home, ufo.position);
     }
 
-    // A buy in the offer starts the next flight once, 140 s on.
-    [Fact]
-    public void UfoBuyStartsOneFlight()
+    // Each buy in the offer (stars or ad) starts the next flight once, 140 s on.
+    [Theory, InlineData(1, "package/star"), InlineData(1, "package/double"), InlineData(2, "earnings/star"), InlineData(2, "earnings/double")]
+    public void UfoBuyStartsOneFlight(int type, string button)
     {
         Start(("star", 15), ("DeagGuide", 1));
         Idle(50.5f);
         Do("click UFO");
-        Do(Find("EventPop/package") ? "click EventPop/package/star" : "click EventPop/earnings/star");
-        Idle(139.5f);
+        GameObject pop = Find("EventPop");
+        pop.SetActive(false);   // the offer the click drew, shown again as the given type
+        pop.GetComponent<EventPop>().type = type;
+        Do("activate EventPop", "click EventPop/" + button, "wait 0.1");
+        Idle(139.4f);
         Wait(0.7f);
         Assert.Equal(1, Find("UFO").transform.DOKill());
     }

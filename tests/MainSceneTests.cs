@@ -203,6 +203,10 @@ public class MainSceneTests : IDisposable
         var hits = labels.Select((l, i) => int.Parse(before[i]) - int.Parse(l.text)).Where(d => d != 0).ToList();
         Assert.NotEmpty(hits);
         Assert.All(hits, d => Assert.Equal(12, d));
+        Assert.Null(Play.Find("DestroyPS(Clone)"));
+        foreach (var b in Bricks) b.GetComponent<Brick>().healthInt = 12.5f;   // the next hit leaves 0.5: a kill
+        for (int i = 0; i < 30 && !Play.Find("DestroyPS(Clone)"); i++) Play.Wait(0.1f);
+        Assert.NotNull(Play.Find("DestroyPS(Clone)"));
         Slot(11).Find("RealTank").GetComponent<ShootBall>().shootDouble = true;
         Play.Wait(1f);
         var balls = GameObject.Find("BallParent").transform.Cast<Transform>().ToList();
