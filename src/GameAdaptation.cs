@@ -39,7 +39,7 @@ public class GameAdaptation : MonoBehaviour {
         } else {
             // bi is 1 at a 1.33 ratio and 0 at 1.76. At 1.33 the viewport keeps 73% of the width,
             // with 13.5% margins on each side.
-            float bi = 1 - (height - 1.33f) / 0.42999995f;
+            float bi = 1 - (height - 1.33f) / (1.76f - 1.33f);
             GetComponent<Camera>().rect = new Rect(0.135f*bi, 0, 1-0.135f*bi*2, 1);
             GameObject g = GameObject.Find("Canvas");
             if (g != null) {

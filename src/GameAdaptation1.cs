@@ -29,7 +29,7 @@ public class GameAdaptation1 : MonoBehaviour {
         float height = (Screen.height * 1.0f / Screen.width);
         if(height > 1.75f) {
         } else {
-            float bi = 1 - (height - 1.33f) / 0.42999995f;
+            float bi = 1 - (height - 1.33f) / (1.76f - 1.33f);
             // At a 1.5 ratio, bi ≈ 0.605, giving viewport x ≈ 0.082 and width ≈ 0.837.
             GetComponent<Camera>().rect = new Rect(0.135f*bi, 0, 1-0.135f*bi*2, 1);
             GameObject g = GameObject.Find("Canvas");

@@ -179,7 +179,7 @@ public class PackageManager : MonoBehaviour
                 popMask.SetActive(false);
             }).SetUpdate(true);
             popMask.GetComponent<Image>().DOFade(0, 0.2f).OnComplete(()=> {
-                popMask.GetComponent<Image>().color = new Color(popMask.GetComponent<Image>().color.r, popMask.GetComponent<Image>().color.g, popMask.GetComponent<Image>().color.b, 0.74509805f);
+                popMask.GetComponent<Image>().color = new Color(popMask.GetComponent<Image>().color.r, popMask.GetComponent<Image>().color.g, popMask.GetComponent<Image>().color.b, 190 / 255f);
             }).SetUpdate(true);
 
 
@@ -195,7 +195,7 @@ public class PackageManager : MonoBehaviour
             popMask.SetActive(false);
         }).SetUpdate(true);
         popMask.GetComponent<Image>().DOFade(0, 0.2f).OnComplete(() => {
-            popMask.GetComponent<Image>().color = new Color(popMask.GetComponent<Image>().color.r, popMask.GetComponent<Image>().color.g, popMask.GetComponent<Image>().color.b, 0.74509805f);
+            popMask.GetComponent<Image>().color = new Color(popMask.GetComponent<Image>().color.r, popMask.GetComponent<Image>().color.g, popMask.GetComponent<Image>().color.b, 190 / 255f);
         }).SetUpdate(true);
 
 
