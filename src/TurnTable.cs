@@ -190,7 +190,7 @@ public class TurnTable : MonoBehaviour
             // Range(-213, -145) gives -213 to -146, so the target lies between -1653 and -1586.
             rnd = UnityEngine.Random.Range(-213, -145) - 1440;
             TurnReward = null;
-            TurnReward += fr;
+            TurnReward += BigGoldReward;
             return rnd;
         }
         else if (rnd >= 1 && rnd < 3)//20钻石
@@ -209,7 +209,7 @@ public class TurnTable : MonoBehaviour
         {
             rnd = UnityEngine.Random.Range(-273, -331) - 1440;
             TurnReward = null;
-            TurnReward += ft;
+            TurnReward += SmallGoldReward;
             return rnd;
         }
         else if (rnd >= 5 && rnd < 40)//大礼包
@@ -271,7 +271,7 @@ public class TurnTable : MonoBehaviour
     /// otherwise it is offlineScore[maxFortLv - 1]. With TotalLevel 2 and maxFortLv 3 in mode A: 2
     /// * 3 * 60 * 1440 = 518400, and one third is 172800.
     /// </summary>
-    private void fr()
+    private void BigGoldReward()
     {
         string a = PlayerPrefs.GetString("incremental", "A");
         float eachFortTotalAddition = Plantform.Instance.GetTotalLevel() * 30 * 1440;
@@ -290,10 +290,10 @@ public class TurnTable : MonoBehaviour
         bounds[3].SetActive(true);
     }
     /// <summary>
-    /// Same formula as fr with 240 in place of 1440, so one sixth as much: the inputs above give
-    /// 86400 / 3 = 28800.
+    /// Same formula as BigGoldReward with 240 in place of 1440, so one sixth as much: the inputs
+    /// above give 86400 / 3 = 28800.
     /// </summary>
-    private void ft()
+    private void SmallGoldReward()
     {
         string a = PlayerPrefs.GetString("incremental", "A");
         float eachFortTotalAddition = Plantform.Instance.GetTotalLevel() * 30 * 240;
