@@ -203,10 +203,9 @@ public class CheckIn : MonoBehaviour
 
     private void CheckButton()
     {
-        // Despite its name, this holds the NewDay flag, not the day counter.
-        int day = PlayerPrefs.GetInt("NewDay", 0);
+        int newDay = PlayerPrefs.GetInt("NewDay", 0);
         //没解锁
-        if(day <= 0)
+        if(newDay <= 0)
         { 
             // With no pending claim, both buttons are hidden and only the "tomorrow" marker shows.
             claimBtn.gameObject.SetActive(false);
@@ -215,7 +214,7 @@ public class CheckIn : MonoBehaviour
             return; 
         }
 
-        if (day > 0)
+        if (newDay > 0)
         {
             claimBtn.interactable = true;
         }
