@@ -342,7 +342,7 @@ public class TankMerge : MonoBehaviour
         {
             tankController.StopAimNearestBrick();
             shootBall.shootSwitch = false;
-            transform.localRotation = Quaternion.Euler(Vector3.zero); ;
+            transform.localRotation = Quaternion.Euler(Vector3.zero);
         }
     }
 
