@@ -235,8 +235,7 @@ public class Conversion : MonoBehaviour {
     public static string StringSub(string a, string b) {
         // Both strings must be whole numbers, with no decimal point, for BigInteger.Parse. The
         // result may be negative.
-        string difference = BigInteger.Subtract(BigInteger.Parse(a), BigInteger.Parse(b)).ToString();
-        return difference;
+        return BigInteger.Subtract(BigInteger.Parse(a), BigInteger.Parse(b)).ToString();
     }
     //乘法
     public static string StringMultNoDot(string a, string b) {

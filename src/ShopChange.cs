@@ -90,16 +90,14 @@ public class ShopChange : MonoBehaviour
     }
     void InitListnenr () {
         for (int i = 0;i < downBtns.Length;i++) {
-            int down = 0;
-            down = i;
+            int down = i;
             downBtns[i].onClick.AddListener(delegate {
                 OnDownClick(down + 1);
             });
         }
 
         for (int i = 0;i < upBtns.Length;i++) {
-            int up = 0;
-            up = i;
+            int up = i;
             upBtns[i].onClick.AddListener(delegate {
                 OnUpClick(up + 1);
             });
