@@ -441,9 +441,9 @@ public class Progress : MonoBehaviour
             }
         }
 
-        float c = ShopManager.Instance.upAddition[PlayerPrefs.GetInt("upLevel", 1) - 1];
-        float d = (100 + PlayerPrefs.GetFloat("rankAddition_ATK", 0)) / 100;
-        return hour_sumDamage * c * d;
+        float upAddition = ShopManager.Instance.upAddition[PlayerPrefs.GetInt("upLevel", 1) - 1];
+        float addition = (100 + PlayerPrefs.GetFloat("rankAddition_ATK", 0)) / 100;
+        return hour_sumDamage * upAddition * addition;
     }
 
     public float GetNextPower()
